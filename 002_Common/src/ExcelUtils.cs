@@ -41,10 +41,8 @@ namespace Common
         {
             dbModel = dbModelParam;
             // Maps a sheet header to a part field. Import matches headers by exact, case-sensitive
-            // text, so the order of the columns in a file does not matter. Number is filled in per
-            // sheet and is never reset. A column found in an earlier sheet or an earlier call
-            // therefore stays mapped when a later sheet lacks that header. It then reads whatever
-            // sits at that old position.
+            // text, so the order of the columns in a file does not matter. Number is cleared and
+            // filled in per sheet, so a sheet that lacks a header leaves that field at its default.
             columnNames = new List<ColumnNameNumber>()
             {
                 new ColumnNameNumber()
@@ -115,13 +113,13 @@ namespace Common
         }
         
         /// <summary>
-        /// Writes the parts of one product into a new sheet of an .xlsx package opened on
-        /// excelFile. The column order here differs from columnNames; this works because import
-        /// matches columns by header text, not by position.
+        /// Writes the parts of one product into a new .xlsx file at excelFile, replacing any file
+        /// there, as SaveExcel does. The column order here differs from columnNames; this works
+        /// because import matches columns by header text, not by position.
         /// </summary>
         public void SaveExcelX(FileInfo excelFile, int productId)
         {
-
+            excelFile.Delete();
             using (var xlPackage = new ExcelPackage((FileInfo)excelFile))
             {
                 var workbook = xlPackage.Workbook;
@@ -159,8 +157,7 @@ namespace Common
                     worksheet.Cells[i + 2, 11].Value = part.X;
                     worksheet.Cells[i + 2, 12].Value = part.Y;
                 }
-                // Nothing is written to disk until Save. An exception before this point leaves the
-                // file unchanged.
+                // Nothing is written to disk until Save.
                 xlPackage.Save();
             }
         }
@@ -355,7 +352,8 @@ namespace Common
                             {
                                 // EPPlus cells are 1-based, so Number holds 1-based positions
                                 // here. ImportExcel stores 0-based NPOI positions in the same
-                                // fields, and each import overwrites only the headers it finds.
+                                // fields, so each sheet clears them before mapping its headers.
+                                columnNames.ForEach(x => x.Number = null);
                                 for (Int32 i = 1; i <= worksheet.Dimension.End.Column; i++)
                                 {
                                     if (!String.IsNullOrEmpty(worksheet.Cells[1, i].Text))
@@ -420,16 +418,7 @@ namespace Common
                                                         sparePart.Title = worksheet.Cells[i, columnInFile.Number.Value].Text;
                                                         break;
                                                     case "Articul":
-                                                        // The article is kept only if it parses as an Int32.
-                                                        // "007" is stored as "7", and text such as "A-12"
-                                                        // leaves the default "00000". The .xls import keeps
-                                                        // the text as it is.
-                                                        String articulString = worksheet.Cells[i, columnInFile.Number.Value].Text;
-                                                        Int32 articulnumber;
-                                                        if (Int32.TryParse(articulString, out articulnumber))
-                                                        {
-                                                            sparePart.Articul = articulnumber.ToString();
-                                                        }
+                                                        sparePart.Articul = worksheet.Cells[i, columnInFile.Number.Value].Text;
                                                         break;
                                                     case "Amount":
                                                         String numberString = worksheet.Cells[i, columnInFile.Number.Value].Text;
@@ -440,15 +429,7 @@ namespace Common
                                                         }
                                                         break;
                                                     case "Norma":
-                                                        // As with the article, only whole numbers are kept:
-                                                        // "1.5" or any text leaves Norma unset. The .xls
-                                                        // import stores the raw text.
-                                                        String normaString = worksheet.Cells[i, columnInFile.Number.Value].Text;
-                                                        Int32 normaInt;
-                                                        if (Int32.TryParse(normaString, out normaInt))
-                                                        {
-                                                            sparePart.Norma = normaInt.ToString();
-                                                        }
+                                                        sparePart.Norma = worksheet.Cells[i, columnInFile.Number.Value].Text;
                                                         break;
                                                     case "Price":
                                                         String priceString = worksheet.Cells[i, columnInFile.Number.Value].Text;
@@ -526,8 +507,7 @@ namespace Common
         }
         /// <summary>
         /// Imports every sheet of an .xls file into the given product. Unlike ImportExcelX, it
-        /// reads typed cell values through the helpers below, and it keeps Articul and Norma as
-        /// text.
+        /// reads typed cell values through the helpers below.
         /// </summary>
         public void ImportExcel(FileInfo excelFile, int productId, float xCoord, float yCoord)
         {
@@ -547,6 +527,7 @@ namespace Common
                     {
                         ISheet currentSheet = workbook.GetSheetAt(w);
                         IRow topRow = currentSheet.GetRow(0);
+                        columnNames.ForEach(x => x.Number = null);
                         // LastCellNum is one past the last cell index, so c < LastCellNum covers
                         // every header cell. A header cell of an unsupported type, such as a
                         // formula, throws from GetStringCellValue. That exception comes before the
