@@ -3,6 +3,10 @@ using System.Data.SQLite;
 using System.IO;
 using Common;
 
+// One test at a time: Mono can fail to load the native SQLite library when two threads first
+// call it at once, and the forms share one display.
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
 namespace Tests
 {
     /// <summary>
