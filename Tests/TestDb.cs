@@ -3,8 +3,8 @@ using System.Data.SQLite;
 using System.IO;
 using Common;
 
-// One test at a time: Mono can fail to load the native SQLite library when two threads first
-// call it at once, and the forms share one display.
+// One test at a time: the forms share one display, and in a run with the tests in parallel Mono
+// once failed to load the native SQLite library for every test.
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
 
 namespace Tests
