@@ -56,7 +56,8 @@ namespace Tests
 
                 db.DeletePart(first);
                 db.DeletePart(second);
-                Import(excel, file, product);
+                // Held the way a spreadsheet program holds an open file: writable, others may only read.
+                using (file.Open(FileMode.Open, FileAccess.ReadWrite, FileShare.Read)) Import(excel, file, product);
 
                 var parts = db.GetPartsList(product).Cast<SparePart>().ToList();
                 Assert.Equal(expected, parts.Select(Fields));
@@ -92,6 +93,35 @@ namespace Tests
 
                 Assert.Equal(new[] { "Вал" }, db.GetPartsList(product).Cast<SparePart>().Select(p => p.Title));
                 Assert.Empty(excel.ImportedIds);
+            }
+        }
+
+        [Fact]
+        public void BlankRowsGetDefaultsAndEmptySheetsAreSkipped()
+        {
+            using (DbModel db = TestDb.Open())
+            {
+                int product = NewProduct(db);
+                var workbook = new HSSFWorkbook();
+                ISheet sheet = workbook.CreateSheet("1");
+                sheet.CreateRow(0).CreateCell(0).SetCellValue("Title");
+                sheet.CreateRow(1).CreateCell(0).SetCellValue("Вал");
+                sheet.CreateRow(3).CreateCell(0).SetCellValue("Ось");
+                workbook.CreateSheet("2");
+                var xls = new FileInfo(TempFile(".xls"));
+                using (FileStream stream = xls.Create()) workbook.Write(stream);
+                var xlsx = new FileInfo(TempFile(".xlsx"));
+                using (var package = new ExcelPackage(xlsx))
+                {
+                    package.Workbook.Worksheets.Add("1");
+                    package.Save();
+                }
+
+                var excel = new ExcelUtils(db);
+                excel.ImportExcel(xls, product, 0, 0);
+                excel.ImportExcelX(xlsx, product, 0, 0);
+
+                Assert.Equal(new[] { "Вал", "Запчасть", "Ось" }, db.GetPartsList(product).Cast<SparePart>().Select(p => p.Title).OrderBy(t => t));
             }
         }
 

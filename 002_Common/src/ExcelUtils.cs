@@ -354,7 +354,7 @@ namespace Common
                                 // here. ImportExcel stores 0-based NPOI positions in the same
                                 // fields, so each sheet clears them before mapping its headers.
                                 columnNames.ForEach(x => x.Number = null);
-                                for (Int32 i = 1; i <= worksheet.Dimension.End.Column; i++)
+                                for (Int32 i = 1; worksheet.Dimension != null && i <= worksheet.Dimension.End.Column; i++)
                                 {
                                     if (!String.IsNullOrEmpty(worksheet.Cells[1, i].Text))
                                     {
@@ -514,7 +514,8 @@ namespace Common
             HSSFWorkbook workbook;
             // The stream is closed once NPOI has read the workbook into memory, so the file is not
             // held open during the database work. FileMode.Open throws if the file does not exist.
-            using (FileStream excelStream = new FileStream(excelFile.FullName, FileMode.Open))
+            // Read access that shares writing opens read-only files and files open in a spreadsheet.
+            using (FileStream excelStream = new FileStream(excelFile.FullName, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
             {
                 workbook = new HSSFWorkbook(excelStream);
             }
@@ -532,7 +533,7 @@ namespace Common
                         // every header cell. A header cell of an unsupported type, such as a
                         // formula, throws from GetStringCellValue. That exception comes before the
                         // try block's rollback has anything to remove for this sheet.
-                        for (Int32 c = 0; c < topRow.LastCellNum; c++)
+                        for (Int32 c = 0; topRow != null && c < topRow.LastCellNum; c++)
                         {
                             if (!string.IsNullOrEmpty(GetStringCellValue(topRow.GetCell(c))))
                             {
@@ -566,7 +567,7 @@ namespace Common
 
                                 foreach (ColumnNameNumber columnInFile in columnNames)
                                 {
-                                    if (columnInFile.Number.HasValue && (row.GetCell(columnInFile.Number.Value) != null))
+                                    if (columnInFile.Number.HasValue && row != null && (row.GetCell(columnInFile.Number.Value) != null))
                                     {
                                         switch (columnInFile.ColumnName)
                                         {
