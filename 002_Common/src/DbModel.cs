@@ -209,12 +209,14 @@ namespace Common
             {
                 cmd.CommandText = "SELECT category_id, name, ifnull(parent, 0) as parent FROM teldalix_categories WHERE category_id = @category_id";
                 cmd.Parameters.Add(new SQLiteParameter("@category_id", categoryId));
-                SQLiteDataReader dr = cmd.ExecuteReader();
-                if (dr.Read())
+                using (SQLiteDataReader dr = cmd.ExecuteReader())
                 {
-                    var r = new CategoryRow() { CategoryId = Convert.ToInt32(dr["category_id"]), Name = Convert.ToString(dr["name"]) };
-                    r.Parent = Convert.ToInt32(dr["parent"]);
-                    return r;
+                    if (dr.Read())
+                    {
+                        var r = new CategoryRow() { CategoryId = Convert.ToInt32(dr["category_id"]), Name = Convert.ToString(dr["name"]) };
+                        r.Parent = Convert.ToInt32(dr["parent"]);
+                        return r;
+                    }
                 }
             }
 
@@ -232,8 +234,10 @@ namespace Common
                 cmd.CommandText = "SELECT product_id FROM teldalix_products WHERE product_id = @product_id and name = @name";
                 cmd.Parameters.Add(new SQLiteParameter("@product_id", productId));
                 cmd.Parameters.Add(new SQLiteParameter("@name", name));
-                SQLiteDataReader dr = cmd.ExecuteReader();
-                return dr.Read();
+                using (SQLiteDataReader dr = cmd.ExecuteReader())
+                {
+                    return dr.Read();
+                }
             }
         }
         public bool CategoryExists(int categoryId, string name)
@@ -243,8 +247,10 @@ namespace Common
                 cmd.CommandText = "SELECT * FROM teldalix_categories WHERE category_id = @category_id and name = @name";
                 cmd.Parameters.Add(new SQLiteParameter("@category_id", categoryId));
                 cmd.Parameters.Add(new SQLiteParameter("@name", name));
-                SQLiteDataReader dr = cmd.ExecuteReader();
-                return dr.Read();
+                using (SQLiteDataReader dr = cmd.ExecuteReader())
+                {
+                    return dr.Read();
+                }
             }
         }
         #region Данные продукта
@@ -261,19 +267,21 @@ namespace Common
             {
                 cmd.CommandText = "SELECT * FROM teldalix_products WHERE product_id = @product_id";
                 cmd.Parameters.Add(new SQLiteParameter("@product_id", productId));
-                SQLiteDataReader dr = cmd.ExecuteReader();
-                if (dr.Read())
+                using (SQLiteDataReader dr = cmd.ExecuteReader())
                 {
-                    return new ProductRow()
+                    if (dr.Read())
                     {
-                        ProductId = Convert.ToInt32(dr["product_id"]),
-                        Image = Convert.ToString(dr["image"]),
-                        Description = Convert.ToString(dr["description"]),
-                        CategoryId = Convert.ToInt32(dr["category_id"]),
-                        Name = Convert.ToString(dr["name"]),
-                        Articul = Convert.ToString(dr["articul"])
-                    };
+                        return new ProductRow()
+                        {
+                            ProductId = Convert.ToInt32(dr["product_id"]),
+                            Image = Convert.ToString(dr["image"]),
+                            Description = Convert.ToString(dr["description"]),
+                            CategoryId = Convert.ToInt32(dr["category_id"]),
+                            Name = Convert.ToString(dr["name"]),
+                            Articul = Convert.ToString(dr["articul"])
+                        };
                         
+                    }
                 }
             }
 
@@ -417,25 +425,27 @@ namespace Common
 
                 cmd.CommandText = strFields.ToString();
                 cmd.Parameters.Add(new SQLiteParameter("@part_id", partId));
-                SQLiteDataReader dr = cmd.ExecuteReader();
-                if (dr.Read())
-                    return new SparePart()
-                    {
-                        ProductId = Convert.ToInt32(dr["product_id"]),
-                        PartId = Convert.ToInt32(dr["part_id"]),                        
-                        Title = Convert.ToString(dr["title"]),
-                        Number = Convert.ToInt32(dr["number"]),
-                        Articul = Convert.ToString(dr["articul"]),
-                        PictureNumber = Convert.ToString(dr["picture_number"]),
-                        X = Convert.ToInt32(dr["x"]),
-                        Y = Convert.ToInt32(dr["y"]),
-                        ProductName = Convert.ToString(dr["product_name"]),
-                        Description = dr["description"] == DBNull.Value ? "" : Convert.ToString(dr["description"]),
-                        Norma = dr["norma"] == DBNull.Value ? "" : Convert.ToString(dr["norma"]),
-                        Class = dr["class"] == DBNull.Value ? "" : Convert.ToString(dr["class"]),
-                        Price = dr["price"] == DBNull.Value ? 0 : Convert.ToDecimal(dr["price"]),
-                        Comment = dr["comment"] == DBNull.Value ? "" : Convert.ToString(dr["comment"])
-                    };
+                using (SQLiteDataReader dr = cmd.ExecuteReader())
+                {
+                    if (dr.Read())
+                        return new SparePart()
+                        {
+                            ProductId = Convert.ToInt32(dr["product_id"]),
+                            PartId = Convert.ToInt32(dr["part_id"]),                        
+                            Title = Convert.ToString(dr["title"]),
+                            Number = Convert.ToInt32(dr["number"]),
+                            Articul = Convert.ToString(dr["articul"]),
+                            PictureNumber = Convert.ToString(dr["picture_number"]),
+                            X = Convert.ToInt32(dr["x"]),
+                            Y = Convert.ToInt32(dr["y"]),
+                            ProductName = Convert.ToString(dr["product_name"]),
+                            Description = dr["description"] == DBNull.Value ? "" : Convert.ToString(dr["description"]),
+                            Norma = dr["norma"] == DBNull.Value ? "" : Convert.ToString(dr["norma"]),
+                            Class = dr["class"] == DBNull.Value ? "" : Convert.ToString(dr["class"]),
+                            Price = dr["price"] == DBNull.Value ? 0 : Convert.ToDecimal(dr["price"]),
+                            Comment = dr["comment"] == DBNull.Value ? "" : Convert.ToString(dr["comment"])
+                        };
+                }
             }
 
             return res;
@@ -739,15 +749,17 @@ namespace Common
             using (SQLiteCommand cmd = memoryConn.CreateCommand())
             {
                 cmd.CommandText = "SELECT contact_name, company FROM teldalix_user_data";
-                SQLiteDataReader dr = cmd.ExecuteReader();
-                if (dr.Read())
+                using (SQLiteDataReader dr = cmd.ExecuteReader())
                 {
-                    return new UserData()
+                    if (dr.Read())
                     {
-                        ContactName = Convert.ToString(dr["contact_name"]),
-                        Company = Convert.ToString(dr["company"])
-                    };
+                        return new UserData()
+                        {
+                            ContactName = Convert.ToString(dr["contact_name"]),
+                            Company = Convert.ToString(dr["company"])
+                        };
                     
+                    }
                 }
             }
 
