@@ -120,11 +120,11 @@ namespace Common
         public void SaveExcelX(FileInfo excelFile, int productId)
         {
             excelFile.Delete();
-            using (var xlPackage = new ExcelPackage((FileInfo)excelFile))
+            using (var xlPackage = new ExcelPackage(excelFile))
             {
                 var workbook = xlPackage.Workbook;
                 var worksheet = workbook.Worksheets.Add("Лист 1");
-                ArrayList dt = dbModel.GetPartsList(productId);
+                ArrayList parts = dbModel.GetPartsList(productId);
 
                 //set the header values to the excel column
                 worksheet.Cells[1, 1].Value = "Id";
@@ -140,9 +140,9 @@ namespace Common
                 worksheet.Cells[1, 11].Value = "X";
                 worksheet.Cells[1, 12].Value = "Y";
 
-                for (int i = 0; i < dt.Count; i++)
+                for (int i = 0; i < parts.Count; i++)
                 {
-                    SparePart part = (SparePart)dt[i];
+                    SparePart part = (SparePart)parts[i];
                     // Row i + 2 because EPPlus rows are 1-based and row 1 holds the headers.
                     worksheet.Cells[i + 2, 1].Value = part.PartId;
                     worksheet.Cells[i + 2, 2].Value = part.PictureNumber;
@@ -174,11 +174,11 @@ namespace Common
              * Create your Workbook SpreadSheet
              */
 
-            ISheet worksheet1 = workbook.CreateSheet("Лист 1");
+            ISheet worksheet = workbook.CreateSheet("Лист 1");
 
-            ArrayList dt = dbModel.GetPartsList(productId);
+            ArrayList parts = dbModel.GetPartsList(productId);
 
-            IRow row = worksheet1.CreateRow(0);
+            IRow row = worksheet.CreateRow(0);
             row.CreateCell(0).SetCellValue("Id");
             row.CreateCell(1).SetCellValue("Picture Number");
             row.CreateCell(2).SetCellValue("Title");
@@ -192,11 +192,11 @@ namespace Common
             row.CreateCell(10).SetCellValue("X");
             row.CreateCell(11).SetCellValue("Y");
 
-            for (int i = 1; i <= dt.Count; i++)
+            for (int i = 1; i <= parts.Count; i++)
             {
-                row = worksheet1.CreateRow(i);
+                row = worksheet.CreateRow(i);
                 // Sheet row i holds list item i - 1, because sheet row 0 is the header.
-                SparePart part = (SparePart)dt[i-1];
+                SparePart part = (SparePart)parts[i-1];
                 row.CreateCell(0).SetCellValue(part.PartId);
                 row.CreateCell(1).SetCellValue(part.PictureNumber);
                 row.CreateCell(2).SetCellValue(part.Title);
@@ -204,7 +204,7 @@ namespace Common
                 row.CreateCell(4).SetCellValue(part.Number);
                 row.CreateCell(5).SetCellValue(part.Norma);
                 // The price is written as a double, so it comes back through the double-to-decimal
-                // conversion in GetDeciamlCellValue.
+                // conversion in GetDecimalCellValue.
                 row.CreateCell(6).SetCellValue((double)part.Price);
                 row.CreateCell(7).SetCellValue(part.Class);
                 row.CreateCell(8).SetCellValue(part.Comment);
@@ -297,7 +297,7 @@ namespace Common
         /// Works like GetNumericCellValue but keeps the fraction. The string case parses with the
         /// current culture and falls back to 0.
         /// </summary>
-        private Decimal GetDeciamlCellValue(ICell cell)
+        private Decimal GetDecimalCellValue(ICell cell)
         {
             if (cell != null)
             {
@@ -314,15 +314,15 @@ namespace Common
                     case CellType.Numeric:
                         return (Decimal)cell.NumericCellValue;
                     case CellType.Blank:
-                        return (Decimal)0;
+                        return 0;
                     default:
                         throw new Exception("Invalid cell type. Only String or Numeric is available.");
                 }
-                return (Decimal)0;
+                return 0;
             }
             else
             {
-                return (Decimal)0;
+                return 0;
             }
 
         }
@@ -336,7 +336,7 @@ namespace Common
         /// </summary>
         public void ImportExcelX(FileInfo excelFile, int productId, float xCoord, float yCoord)
         {
-            using (ExcelPackage xlPackage = new ExcelPackage((FileInfo)excelFile))
+            using (ExcelPackage xlPackage = new ExcelPackage(excelFile))
             {
                 ExcelWorkbook workbook = xlPackage.Workbook;
                 if (workbook != null)
@@ -365,7 +365,6 @@ namespace Common
                                         }
                                     }
                                 }
-                                List<SparePart> spareParts = new List<SparePart>();
 
                                 // Max and Min over int? skip nulls and return null only when no
                                 // header matched. When that happens, the sheet is skipped and no
@@ -544,7 +543,6 @@ namespace Common
                                 }
                             }
                         }
-                        List<SparePart> spareParts = new List<SparePart>();
 
                         int? lastImportedNumber = columnNames.Max(x => x.Number);
                         int? firstImportedNumber = columnNames.Min(x => x.Number);
@@ -597,7 +595,7 @@ namespace Common
                                                 // decimal. Text is parsed with the current culture,
                                                 // and unparsable text gives 0 rather than keeping
                                                 // the default.
-                                                sparePart.Price = GetDeciamlCellValue(row.GetCell(columnInFile.Number.Value));
+                                                sparePart.Price = GetDecimalCellValue(row.GetCell(columnInFile.Number.Value));
                                                 break;
                                             case "Class":
                                                 sparePart.Class = GetStringCellValue(row.GetCell(columnInFile.Number.Value));
