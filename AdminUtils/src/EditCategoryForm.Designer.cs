@@ -19,7 +19,7 @@ namespace AdminUtils
             this.catNameLabel = new System.Windows.Forms.Label();
             this.catNameTextBox = new System.Windows.Forms.TextBox();
             this.closeButton = new System.Windows.Forms.Button();
-            this.label1 = new System.Windows.Forms.Label();
+            this.parentCategoryLabel = new System.Windows.Forms.Label();
             this.parentCategoriesList = new System.Windows.Forms.ComboBox();
             this.SuspendLayout();
             // 
@@ -60,14 +60,14 @@ namespace AdminUtils
             this.closeButton.UseVisualStyleBackColor = true;
             this.closeButton.Click += new System.EventHandler(this.closeButton_Click);
             // 
-            // label1
+            // parentCategoryLabel
             // 
-            this.label1.AutoSize = true;
-            this.label1.Location = new System.Drawing.Point(22, 68);
-            this.label1.Name = "label1";
-            this.label1.Size = new System.Drawing.Size(134, 13);
-            this.label1.TabIndex = 4;
-            this.label1.Text = "Родительская категория";
+            this.parentCategoryLabel.AutoSize = true;
+            this.parentCategoryLabel.Location = new System.Drawing.Point(22, 68);
+            this.parentCategoryLabel.Name = "parentCategoryLabel";
+            this.parentCategoryLabel.Size = new System.Drawing.Size(134, 13);
+            this.parentCategoryLabel.TabIndex = 4;
+            this.parentCategoryLabel.Text = "Родительская категория";
             // 
             // parentCategoriesList
             // 
@@ -85,7 +85,7 @@ namespace AdminUtils
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
             this.ClientSize = new System.Drawing.Size(399, 152);
             this.Controls.Add(this.parentCategoriesList);
-            this.Controls.Add(this.label1);
+            this.Controls.Add(this.parentCategoryLabel);
             this.Controls.Add(this.closeButton);
             this.Controls.Add(this.catNameTextBox);
             this.Controls.Add(this.catNameLabel);
@@ -105,7 +105,7 @@ namespace AdminUtils
         private System.Windows.Forms.Label catNameLabel;
         private System.Windows.Forms.TextBox catNameTextBox;
         private System.Windows.Forms.Button closeButton;
-        private System.Windows.Forms.Label label1;
+        private System.Windows.Forms.Label parentCategoryLabel;
         private System.Windows.Forms.ComboBox parentCategoriesList;
     }
 }

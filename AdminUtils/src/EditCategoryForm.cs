@@ -47,22 +47,22 @@ namespace AdminUtils
             // With an empty name, nothing is saved and the dialog stays open.
             if (catNameTextBox.Text != string.Empty)
             {
-                int? begId = ((CategoryRow)parentCategoriesList.SelectedItem).CategoryId;
+                int? parentId = ((CategoryRow)parentCategoriesList.SelectedItem).CategoryId;
                 // Id 0 is the placeholder row, which maps to a null parent (top level).
-                if (begId == 0)
+                if (parentId == 0)
                 {
-                    begId = null;
+                    parentId = null;
                 }
                 
                 // CategoryId 0 marks a new category, so saving adds one; any other id updates that
                 // row. CategoryRow is a struct, so if the caller never sets Category, it is
                 // treated as new.
                 if (Category.CategoryId != 0) {
-                    dbModel.UpdateCategory(Category.CategoryId, catNameTextBox.Text, begId);
+                    dbModel.UpdateCategory(Category.CategoryId, catNameTextBox.Text, parentId);
                 }
                 else
                 {
-                    dbModel.AddCategory(catNameTextBox.Text, begId);
+                    dbModel.AddCategory(catNameTextBox.Text, parentId);
                 }
                 Close();
             }
