@@ -203,8 +203,6 @@ namespace Common
         /// <returns>Поля категории: name, parent</returns>
         public CategoryRow? GetCategoryInfo(int categoryId)
         {
-            CategoryRow? res = null;
-
             using (SQLiteCommand cmd = memoryConn.CreateCommand())
             {
                 cmd.CommandText = "SELECT category_id, name, ifnull(parent, 0) as parent FROM teldalix_categories WHERE category_id = @category_id";
@@ -220,7 +218,7 @@ namespace Common
                 }
             }
 
-            return res;
+            return null;
         }
 
         #endregion
@@ -261,8 +259,6 @@ namespace Common
         /// <param name="productId">ID продукта</param>
         public ProductRow? GetProductInfo(int productId)
         {
-            ProductRow? res = null;
-
             using (SQLiteCommand cmd = memoryConn.CreateCommand())
             {
                 cmd.CommandText = "SELECT * FROM teldalix_products WHERE product_id = @product_id";
@@ -285,7 +281,7 @@ namespace Common
                 }
             }
 
-            return res;
+            return null;
         }
 
         #endregion
@@ -413,8 +409,6 @@ namespace Common
         /// <param name="partId">ID детали</param>
         public SparePart? GetPartInfo(int partId)
         {
-            SparePart? res = null;
-
             using (SQLiteCommand cmd = memoryConn.CreateCommand())
             {
                 StringBuilder strFields = new StringBuilder();
@@ -448,7 +442,7 @@ namespace Common
                 }
             }
 
-            return res;
+            return null;
         }
 
         #endregion
